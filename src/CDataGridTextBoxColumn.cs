@@ -1,0 +1,12 @@
+using System.Windows.Forms;
+
+namespace Wykonawca
+{
+	public class CDataGridTextBoxColumn : DataGridTextBoxColumn
+	{
+		public CDataGridTextBoxColumn() : base()
+		{
+			
+		}
+	}
+}
