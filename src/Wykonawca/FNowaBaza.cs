@@ -224,9 +224,9 @@ namespace Wykonawca {
             // utworzenie nowej bazy danych
             try {
                 // tworzenie bazy danych
-                DataBase.CreateAccessDB(Utils.GetDBDir() + @"\" + tbNazwa.Text + ".mdb");
+                DataBase.CreateAccessDB(System.IO.Path.Combine(Utils.GetDBDir(), tbNazwa.Text + ".mdb"));
                 // ustawienie nowej bazy jako aktualnej
-                FMain.bDbLoaded = DataBase.SetActualDB(Utils.GetDBDir() + @"\" + tbNazwa.Text + ".mdb", false);
+                FMain.bDbLoaded = DataBase.SetActualDB(System.IO.Path.Combine(Utils.GetDBDir(), tbNazwa.Text + ".mdb"), false);
                 // utworzenie nowej struktury bazy danych
                 DataBase.CreateTableSchema(
                     Convert.ToInt32(nudIlosc.Value),
@@ -234,7 +234,7 @@ namespace Wykonawca {
                     cbNetto.Checked
                 ); 
                 // ustawienie nowej bazy jako aktualnej
-                FMain.bDbLoaded = DataBase.SetActualDB(Utils.GetDBDir() + @"\" + tbNazwa.Text + ".mdb", true);
+                FMain.bDbLoaded = DataBase.SetActualDB(System.IO.Path.Combine(Utils.GetDBDir(), tbNazwa.Text + ".mdb"), true);
 
             } catch(Exception ex) {
                 Utils.ShowError(Utils.GetFormResource("ERR_DB_CREATE") + "\n" + ex.Message);

@@ -90,7 +90,7 @@ namespace Wykonawca.Tests
             Assert.Equal(1, Ile("SELECT COUNT(*) FROM NakladyWyn WHERE IDInw=" + b.ID));
         }
 
-        static string PlikAth()
+        internal static string PlikAth()
         {
             string path = Pomoc.Plik(".ath");
             string tekst = "[KOSZTORYS ATHENASOFT]\r\npr=Norma PRO\t4.20\r\n" +

@@ -90,10 +90,28 @@ namespace Wykonawca.Tests
             return komunikaty;
         }
 
+        static void Przycisk(Form f, string tekst)
+        {
+            foreach (Control c in f.Controls)
+                if (c is Button && c.Text == tekst) ((Button)c).PerformClick();
+        }
+
+        // okno wyboru pliku: przycisk Open z nazwą pliku ustawioną wcześniej w FileName; komunikat: OK
+        public static void Otworz(Form f)
+        {
+            Przycisk(f, "Open");
+            Przycisk(f, "OK");
+        }
+
         // odpowiedź OK na komunikaty, inne okna zamyka przyciskiem Anuluj
         public static void OK(Form f)
         {
-            f.DialogResult = DialogResult.OK;
+            Przycisk(f, "OK");
+        }
+
+        public static void Anuluj(Form f)
+        {
+            Przycisk(f, "Cancel");
         }
     }
 }
