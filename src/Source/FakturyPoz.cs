@@ -119,7 +119,7 @@ namespace Wykonawca
                 this.IDNakWyn = (int)drv.Row["IDNakWyn"];
                 this.Ilosc = (double)drv.Row["Ilosc"];
                 this.Wartosc = (double)drv.Row["Wartosc"];
-                this.Cena = (double)drv.Row["Cena"];
+                this.Cena = drv.Row["Cena"] == System.DBNull.Value ? 0 : (double)drv.Row["Cena"];
             }
         }
 

@@ -43,7 +43,8 @@ namespace Wykonawca.Tests
             }
             catch (TargetInvocationException ex)
             {
-                throw ex.InnerException;
+                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(ex.InnerException).Throw();
+                throw;
             }
         }
 
@@ -63,7 +64,8 @@ namespace Wykonawca.Tests
         public static List<string> Odpowiadaj(Action dzialanie, Action<Form> odpowiedz)
         {
             List<string> komunikaty = new List<string>();
-            List<Form> obsluzone = new List<Form>();
+            // tylko okna, które pojawią się w trakcie działania
+            List<Form> obsluzone = new List<Form>(System.Linq.Enumerable.Cast<Form>(Application.OpenForms));
             Timer timer = new Timer();
             timer.Interval = 30;
             timer.Tick += delegate
