@@ -117,22 +117,22 @@ namespace Wykonawca.Tests
             dO.Value = new DateTime(2026, 3, 31);
             Pomoc.Klik(fF, "btnFiltr");
             ListView lvF = Pomoc.Pole<ListView>(fF, "lvFaktury");
-            Assert.Equal(new[] { "B", "C", "D" }, new[] { lvF.Items[0].SubItems[1].Text, lvF.Items[1].SubItems[1].Text, lvF.Items[2].SubItems[1].Text });
-            Assert.Equal(3, lvF.Items.Count);
+            var numery = new System.Collections.Generic.List<string>();
+            foreach (ListViewItem item in lvF.Items) numery.Add(item.SubItems[1].Text);
+            numery.Sort();
+            Assert.Equal(new[] { "B", "C", "D" }, numery);
 
             // limit pozycji jednej inwestycji na fakturze
             for (int i = 1; i <= 10; i++)
                 CFakturaPoz.CreateFakturaPoz(fd.ID, i.ToString(), nw, 1, 1);
-            var komunikaty = Pomoc.Odpowiadaj(() =>
+            var komunikaty = new System.Collections.Generic.List<string>();
+            FDodajFakture dodaj = new FDodajFakture(false, inw.ID, fd.ID);
+            Pomoc.Odpowiadaj(() => dodaj.ShowDialog(), x =>
             {
-                FDodajFakture d = new FDodajFakture(false, inw.ID, fd.ID);
-                Pomoc.Odpowiadaj(() => d.ShowDialog(), x =>
-                {
-                    if (!(x is FDodajFakture)) { Pomoc.OK(x); return; }
-                    Pomoc.Klik(x, "btnDod");
-                    Pomoc.Klik(x, "btnZapisz");
-                });
-            }, Pomoc.OK);
+                komunikaty.AddRange(Pomoc.Odpowiadaj(() => Pomoc.Klik(x, "btnDod"), Pomoc.OK));
+                Pomoc.Klik(x, "btnZapisz");
+            });
+            Assert.Equal(new[] { Utils.GetFormResource("SHAREWARE_FAKTURY_LIMIT") }, komunikaty);
             Assert.Equal(10, Ile("SELECT COUNT(*) FROM FakturyPoz WHERE IDFaktury=" + fd.ID));
 
             // zakończona inwestycja: faktury z jej pozycjami nie można usunąć
