@@ -397,7 +397,6 @@ namespace Wykonawca
 
 		private void FMain_Closing(object sender, System.ComponentModel.CancelEventArgs e)
 		{
-			bCloseFlag = true;
 			fInwestycje.SaveSettings(dsSettings);
 			fKosztorysy.SaveSettings(dsSettings);
 			fNakladyWyn.SaveSettings(dsSettings);

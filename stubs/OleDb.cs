@@ -22,7 +22,7 @@ namespace System.Data.OleDb
         VarWChar
     }
 
-    public class OleDbConnection : IDisposable
+    public class OleDbConnection
     {
         private string connectionString = "";
         internal SqliteConnection sqlite = null;
@@ -89,11 +89,6 @@ namespace System.Data.OleDb
             }
         }
 
-        public void Dispose()
-        {
-            Close();
-        }
-
         public OleDbCommand CreateCommand()
         {
             OleDbCommand cmd = new OleDbCommand();
@@ -128,7 +123,7 @@ namespace System.Data.OleDb
         }
     }
 
-    public class OleDbParameterCollection : IEnumerable
+    public class OleDbParameterCollection
     {
         private ArrayList list = new ArrayList();
 
@@ -159,14 +154,9 @@ namespace System.Data.OleDb
         {
             get { return (OleDbParameter)list[index]; }
         }
-
-        public IEnumerator GetEnumerator()
-        {
-            return list.GetEnumerator();
-        }
     }
 
-    public class OleDbCommand : IDisposable
+    public class OleDbCommand
     {
         public string CommandText = "";
         public CommandType CommandType = CommandType.Text;
@@ -182,17 +172,12 @@ namespace System.Data.OleDb
             get { return parameters; }
         }
 
-        public void Dispose()
-        {
-        }
-
         // Jet SQL -> SQLite SQL; parametry pozycyjne jak w OLE DB
         private SqliteCommand Prepare()
         {
             if (Connection == null || Connection.State != ConnectionState.Open)
                 throw new InvalidOperationException("Połączenie nie jest otwarte.");
-            string jet = CommandText.Replace("IDENTITY(1,1) PRIMARY KEY CLUSTERED", "PRIMARY KEY AUTOINCREMENT");
-            jet = jet.Replace("INT PRIMARY KEY AUTOINCREMENT", "INTEGER PRIMARY KEY AUTOINCREMENT");
+            string jet = CommandText.Replace("INT IDENTITY(1,1) PRIMARY KEY CLUSTERED", "INTEGER PRIMARY KEY AUTOINCREMENT");
             jet = jet.Replace("@@IDENTITY", "last_insert_rowid()");
 
             StringBuilder sql = new StringBuilder();
@@ -340,11 +325,6 @@ namespace System.Data.OleDb
             if (type == typeof(DateTime) && raw is string)
                 return DateTime.Parse((string)raw, CultureInfo.InvariantCulture);
             return Convert.ChangeType(raw, type, CultureInfo.InvariantCulture);
-        }
-
-        public object this[int i]
-        {
-            get { return GetValue(i); }
         }
 
         public void Close()
