@@ -63,6 +63,17 @@ namespace Wykonawca
 		}
 
 		/// <summary>
+		/// Otwiera plik w domyślnym programie (pod Mono na Linuksie przez xdg-open).
+		/// </summary>
+		public static void OtworzPlik(string strPath)
+		{
+			if (Environment.OSVersion.Platform == PlatformID.Unix)
+				System.Diagnostics.Process.Start("xdg-open", "\"" + strPath + "\"");
+			else
+				System.Diagnostics.Process.Start(strPath);
+		}
+
+		/// <summary>
 		/// Udział procentowy części w całości (0 dla całości równej 0).
 		/// </summary>
 		public static double Percentage(double dCzesc, double dCalosc)

@@ -333,7 +333,7 @@ namespace Wykonawca
 			sw.Close();
 
 			// URUCHOMIENIE DOMYŚLNEJ PRZEGLADARKI Z PLIKIEM RAPORTU
-			System.Diagnostics.Process.Start(path); 
+			Utils.OtworzPlik(path); 
 
 		} //private void PreparePodsumowanieReport()
 
@@ -716,7 +716,7 @@ namespace Wykonawca
 			sw.Close();
 
 			// URUCHOMIENIE DOMYŚLNEJ PRZEGLADARKI Z PLIKIEM RAPORTU
-			System.Diagnostics.Process.Start(path); 
+			Utils.OtworzPlik(path); 
 		} //private void PrepareSzczegolowyReport()
 
 		private void form_KeyPress(object sender, System.Windows.Forms.KeyPressEventArgs e)

@@ -21,14 +21,7 @@ namespace Wykonawca.Tests
             Assert.Equal(IDInw == 0 ? 1 : 2, lv.Items.Count);
             lv.Items[iRaport].Selected = true;
             foreach (string stary in Directory.GetFiles(Utils.GetRaportyDir(), prefiks + "*.xml")) File.Delete(stary);
-            try
-            {
-                Pomoc.Klik(f, "btnWybierz");
-            }
-            catch (System.ComponentModel.Win32Exception)
-            {
-                // brak przeglądarki (xdg-open) na tej maszynie: plik jest już zapisany
-            }
+            Pomoc.Klik(f, "btnWybierz");
             f.Close();
             string[] pliki = Directory.GetFiles(Utils.GetRaportyDir(), prefiks + "*.xml");
             Assert.Single(pliki);
