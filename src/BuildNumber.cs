@@ -13,7 +13,7 @@ namespace Wykonawca
 			Version version;
 			Assembly assembly = Assembly.GetExecutingAssembly();
 			System.DateTime now = System.DateTime.Now;
-			version = new Version(assembly.GetName().Version.Major, assembly.GetName().Version.Minor, now.Year + (now.Month - 1) * 31 + now.Day +100 * 365, now.Second + now.Minute * 60 + now.Hour * 60 *60);
+			version = new Version(assembly.GetName().Version.Major, assembly.GetName().Version.Minor, now.Year * 372 + (now.Month - 1) * 31 + now.Day +100 * 365, now.Second + now.Minute * 60 + now.Hour * 60 *60);
 			return version;
 		}
 	}

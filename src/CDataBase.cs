@@ -312,66 +312,78 @@ namespace Wykonawca
             if (bTest == false)
             {
                 strLastError = Utils.GetFormResource("ERR_BAZA_ZLY_SCHEMAT");
+                LocalConn.Close();
                 return false;
             }
             bTest = CFakturaNag.CheckDBSchema(LocalConn);
             if (bTest == false)
             {
                 strLastError = Utils.GetFormResource("ERR_BAZA_ZLY_SCHEMAT");
+                LocalConn.Close();
                 return false;
             }
             if (!FMain.TestujRejestracje() && !CFakturaNag.CheckFakturyCount(LocalConn))
             {
                 strLastError = Utils.GetFormResource("SHAREWARE_BAZA_LIMIT");
+                LocalConn.Close();
                 return false;
             }
             bTest = CFakturaPoz.CheckDBSchema(LocalConn);
             if (bTest == false)
             {
                 strLastError = Utils.GetFormResource("ERR_BAZA_ZLY_SCHEMAT");
+                LocalConn.Close();
                 return false;
             }
             bTest = CFakturaPozInne.CheckDBSchema(LocalConn);
             if (bTest == false)
             {
                 strLastError = Utils.GetFormResource("ERR_BAZA_ZLY_SCHEMAT");
+                LocalConn.Close();
                 return false;
             }
             bTest = CInwestycja.CheckDBSchema(LocalConn);
             if (bTest == false)
             {
                 strLastError = Utils.GetFormResource("ERR_BAZA_ZLY_SCHEMAT");
+                LocalConn.Close();
                 return false;
             }
             if (!FMain.TestujRejestracje() && !CInwestycja.CheckInwestCount(LocalConn))
             {
                 strLastError = Utils.GetFormResource("SHAREWARE_BAZA_LIMIT");
+                LocalConn.Close();
                 return false;
             }
             bTest = CKosztorys.CheckDBSchema(LocalConn);
             if (bTest == false)
             {
                 strLastError = Utils.GetFormResource("ERR_BAZA_ZLY_SCHEMAT");
+                LocalConn.Close();
                 return false;
             }
             bTest = CNaklad.CheckDBSchema(LocalConn);
             if (bTest == false)
             {
                 strLastError = Utils.GetFormResource("ERR_BAZA_ZLY_SCHEMAT");
+                LocalConn.Close();
                 return false;
             }
             bTest = CNakladWyn.CheckDBSchema(LocalConn);
             if (bTest == false)
             {
                 strLastError = Utils.GetFormResource("ERR_BAZA_ZLY_SCHEMAT");
+                LocalConn.Close();
                 return false;
             }
             if (!FMain.TestujRejestracje() && !CNakladWyn.CheckNakladyCount(LocalConn))
             {
                 strLastError = Utils.GetFormResource("SHAREWARE_BAZA_LIMIT");
+                LocalConn.Close();
                 return false;
             }
 
+            LocalConn.Close();
             return true;
         }
 
@@ -467,6 +479,7 @@ namespace Wykonawca
                 return false;
             }
 
+            oResult.GetType().InvokeMember("Close", System.Reflection.BindingFlags.InvokeMethod, null, oResult, null);
             oCatalog = null;
             oResult = null;
 

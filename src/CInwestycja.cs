@@ -218,7 +218,7 @@ namespace Wykonawca
 			DataSet dataSet = DataBase.FillsDataSet(new DataSet(), dbCommand, Conn);
 
 			#region sprawdzenie typów pol
-			bool	b = true;
+			bool	b = dataSet.Tables[0].Columns.Count >= 6;
 			b = b && dataSet.Tables[0].Columns[0].ColumnName == "ID";
 			b = b && dataSet.Tables[0].Columns[0].DataType == System.Type.GetType("System.Int32");
 			b = b && dataSet.Tables[0].Columns[1].ColumnName == "Nazwa";

@@ -98,6 +98,7 @@ namespace Wykonawca
 					do
 					{
 						sLine = myFile.ReadLine();
+						if(sLine == null) break;
  						if(sLine.IndexOf("pr=")==0)
  						{
  							sLine = sLine.Substring(3);
@@ -369,6 +370,8 @@ namespace Wykonawca
 			dbCommand1.CommandText = "DELETE FROM Kosztorysy WHERE ID=@ID";
 			dbCommand1.Parameters.Add(new OleDbParameter("@ID", OleDbType.Integer)).Value = ID;
 
+			DataBase.ExecuteNonQuery(string.Format("DELETE FROM Powiazania WHERE IDNak IN (SELECT ID FROM Naklady WHERE IDKoszt={0})",ID));
+			DataBase.ExecuteNonQuery(string.Format("DELETE FROM Naklady WHERE IDKoszt={0}",ID));
 			DataBase.ExecuteNonQuery(dbCommand1);
 		}
 
@@ -402,7 +405,7 @@ namespace Wykonawca
 
 
 			#region sprawdzenie typów pol
-			bool	b = true;
+			bool	b = dataSet.Tables[0].Columns.Count >= 6;
 			b = b && dataSet.Tables[0].Columns[0].ColumnName == "ID";
 			b = b && dataSet.Tables[0].Columns[0].DataType == System.Type.GetType("System.Int32");
 			b = b && dataSet.Tables[0].Columns[1].ColumnName == "IDInw";

@@ -71,8 +71,8 @@ public class CParametr
         {
             OleDbCommand dbCommand = new OleDbCommand();
             dbCommand.CommandText = "UPDATE Parametry SET Wartosc=@Wartosc WHERE ID=@ID";
-            dbCommand.Parameters.Add(new OleDbParameter("@ID", OleDbType.Integer)).Value = ID;
             dbCommand.Parameters.Add(new OleDbParameter("@Wartosc", OleDbType.Integer)).Value = Wartosc;
+            dbCommand.Parameters.Add(new OleDbParameter("@ID", OleDbType.Integer)).Value = ID;
 
             DataBase.ExecuteNonQuery(dbCommand);
         }

@@ -84,6 +84,8 @@ public class CPowiazanie
             dbCommand.Parameters.Add(new OleDbParameter("@IDNakWyn", OleDbType.Integer)).Value = IDNakWyn;
 
             DataBase.ExecuteNonQuery(dbCommand);
+            IDNak = iNewIDNak;
+            IDNakWyn = iNewIDNakWyn;
         }
 
         /// <summary>
@@ -122,7 +124,7 @@ public class CPowiazanie
             dbCommand.CommandType = CommandType.Text;
 
             DataSet dsSchema = DataBase.FillsDataSet(new DataSet(), dbCommand, Conn);
-            bool bOK = true;
+            bool bOK = dsSchema.Tables[0].Columns.Count >= 2;
 
             //warunki
             bOK = bOK && dsSchema.Tables[0].Columns[0].ColumnName == "IDNak";

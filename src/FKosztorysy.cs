@@ -801,6 +801,7 @@ namespace Wykonawca
 				catch(Exception)
 				{
 					Utils.ShowError(Utils.GetFormResource("ERR_KOSZTORYS_WCZYTYWANIE"));
+					return;
 				}
 
 				try

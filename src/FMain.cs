@@ -419,6 +419,7 @@ namespace Wykonawca
 			{
 				BazaOtwarta();
 			}
+			fNowaBaza.Dispose();
 		}
 
 		private void miBazaOtworz_Click(object sender, System.EventArgs e)

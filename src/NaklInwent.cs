@@ -216,7 +216,7 @@ namespace Wykonawca
 			DataSet ds = DataBase.FillsDataSet(new DataSet(), cmd, Conn);
 
 			//ID																?
-			bool	blnChkField = true;
+			bool	blnChkField = ds.Tables[0].Columns.Count >= 12;
 			blnChkField = blnChkField && (ds.Tables[0].Columns[0].ColumnName == "ID"																);
 			blnChkField = blnChkField && (ds.Tables[0].Columns[0].DataType == System.Type.GetType("System.Int32")	);
 

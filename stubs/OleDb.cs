@@ -198,7 +198,8 @@ namespace System.Data.OleDb
                 else if (c == '#')
                 {
                     int end = jet.IndexOf('#', i + 1);
-                    DateTime date = DateTime.Parse(jet.Substring(i + 1, end - i - 1), CultureInfo.CurrentCulture);
+                    // literał daty Jet: zapis amerykański (m/d/rrrr), niezależnie od ustawień regionalnych
+                    DateTime date = DateTime.Parse(jet.Substring(i + 1, end - i - 1), CultureInfo.InvariantCulture);
                     sql.Append('\'').Append(ToDbDate(date)).Append('\'');
                     i = end + 1;
                 }

@@ -326,7 +326,7 @@ namespace Wykonawca
 			strToXml += "\t</Podsumowania>";
 
 			// GENEROWANIE PLIKU
-			string path = Path.Combine(Utils.GetRaportyDir(), "Podsumowanie " + System.DateTime.Now.ToString("yyyy-MM-dd hh.mm.ss") + ".xml");
+			string path = Path.Combine(Utils.GetRaportyDir(), "Podsumowanie " + System.DateTime.Now.ToString("yyyy-MM-dd HH.mm.ss") + ".xml");
 
 			StreamWriter sw = File.CreateText(path);
 			sw.Write(strToXml);
@@ -709,7 +709,7 @@ namespace Wykonawca
 			
 			// GENEROWANIE PLIKU
 			System.DateTime dt = System.DateTime.Now;
-			string path = Path.Combine(Utils.GetRaportyDir(), "Szczegolowy " + dt.ToString("yyyy-MM-dd hh.mm.ss") + ".xml");
+			string path = Path.Combine(Utils.GetRaportyDir(), "Szczegolowy " + dt.ToString("yyyy-MM-dd HH.mm.ss") + ".xml");
 
 			StreamWriter sw = File.CreateText(path);
 			sw.Write(strToXmlNag);

@@ -55,7 +55,7 @@ namespace Wykonawca
             cmdInsert.Parameters.Add(new System.Data.OleDb.OleDbParameter("@Lp", System.Data.OleDb.OleDbType.VarChar, LpSize)).Value = this.Lp;
             cmdInsert.Parameters.Add(new System.Data.OleDb.OleDbParameter("@IDNakWyn", System.Data.OleDb.OleDbType.Integer)).Value = this.IDNakWyn;
             cmdInsert.Parameters.Add(new System.Data.OleDb.OleDbParameter("@Ilosc", System.Data.OleDb.OleDbType.Double)).Value = this.Ilosc;
-            cmdInsert.Parameters.Add(new System.Data.OleDb.OleDbParameter("@Cena", System.Data.OleDb.OleDbType.Double)).Value = this.Wartosc;
+            cmdInsert.Parameters.Add(new System.Data.OleDb.OleDbParameter("@Cena", System.Data.OleDb.OleDbType.Double)).Value = this.Cena;
             cmdInsert.Parameters.Add(new System.Data.OleDb.OleDbParameter("@Wartosc", System.Data.OleDb.OleDbType.Double)).Value = this.Wartosc;
             DataBase.ExecuteNonQuery(cmdInsert);
 
@@ -130,7 +130,7 @@ namespace Wykonawca
             cmdCheck.CommandType = System.Data.CommandType.Text;
             System.Data.DataSet ds = DataBase.FillsDataSet(new System.Data.DataSet(),
                                                          cmdCheck, Conn);
-            bool bRes = true;
+            bool bRes = ds.Tables[0].Columns.Count >= 7;
             bRes = bRes && (ds.Tables[0].Columns[0].ColumnName == "ID") ? true : false;
             bRes = bRes && (ds.Tables[0].Columns[0].DataType == System.Type.GetType("System.Int32")) ? true : false;
             bRes = bRes && (ds.Tables[0].Columns[1].ColumnName == "IDFaktury") ? true : false;

@@ -143,7 +143,7 @@ namespace Wykonawca
             cmdCheck.CommandType = System.Data.CommandType.Text;
             System.Data.DataSet ds = DataBase.FillsDataSet(new System.Data.DataSet(),
                                                          cmdCheck, Conn);
-            bool bRes = true;
+            bool bRes = ds.Tables[0].Columns.Count >= 5;
             bRes = bRes && (ds.Tables[0].Columns[0].ColumnName == "ID") ? true : false;
             bRes = bRes && (ds.Tables[0].Columns[0].DataType == System.Type.GetType("System.Int32")) ? true : false;
             bRes = bRes && (ds.Tables[0].Columns[1].ColumnName == "IDFaktury") ? true : false;

@@ -1154,7 +1154,7 @@ namespace Wykonawca
             }
             if (sender == tbNumer)
             {
-                if (tbNumer.Text.Length >= CFakturaNag.NumerSize)
+                if (tbNumer.Text.Length >= CFakturaNag.NumerSize && !Char.IsControl(e.KeyChar))
                 {
                     e.Handled = true;
                 }
@@ -1162,6 +1162,10 @@ namespace Wykonawca
             if (e.KeyChar == (char)27)
             {
                 e.Handled = true;
+                if (bNowaFaktura)
+                {
+                    faktura.Delete();
+                }
                 this.DialogResult = DialogResult.Cancel;
                 Close();
             }

@@ -126,13 +126,20 @@ namespace Wykonawca
 		    {
 			case 0:
 			    this.SubItems[4].Text = "Przygotowywana";
+			    ForeColor = Color.Gray;
 			    break;
 			case 1:
 			    this.SubItems[4].Text = "Realizowana";
+			    ForeColor = Color.Green;
 			    break;
 			case 2:
 			    this.SubItems[4].Text = "Zakończona";
+			    ForeColor = Color.Black;
 			    break;
+		    }
+		    if (ID == FMain.IDAktywnaInwestycja)
+		    {
+			ForeColor = Color.Red;
 		    }
 		}
 		public override string ToString()
@@ -664,6 +671,7 @@ namespace Wykonawca
 
 		    UstawAktywnaInwestycje(ci.ID);
 		}
+		fNowaInwestyja.Dispose();
 	    }
 	    public void UstawAktywnaInwestycje (int ID)
 	    {
@@ -710,6 +718,7 @@ namespace Wykonawca
 		    lvInwestycje.Refresh();
 		    fMainForm.fFaktury.RefreshFakturyPozList();
 		}
+		fNowaInwestyja.Dispose();
 	    }
 	    // ---------------- usuwa inwestycje -------------------
 	    public void UsunInwestycje()
@@ -745,6 +754,7 @@ namespace Wykonawca
 			}
 			FRaporty f = new FRaporty(IDInwestycja, NazwaInwestycja);
 			f.ShowDialog();
+			f.Dispose();
 	    }
 
 	    public void ZaznaczPierwszaInwestycje()
@@ -806,6 +816,10 @@ namespace Wykonawca
 		    else
 			return (field2.CompareTo(field1));
 		}
+		DateTime date1, date2;
+		if (DateTime.TryParse(((System.Windows.Forms.ListViewItem)x).SubItems[col].Text, out date1) &&
+		    DateTime.TryParse(((System.Windows.Forms.ListViewItem)y).SubItems[col].Text, out date2))
+		    return bDirection ? date1.CompareTo(date2) : date2.CompareTo(date1);
 		if (bDirection == true)
 		    return String.Compare(((System.Windows.Forms.ListViewItem)x).SubItems[col].Text,
 			((System.Windows.Forms.ListViewItem)y).SubItems[col].Text);

@@ -238,6 +238,7 @@ namespace Wykonawca {
 
             } catch(Exception ex) {
                 Utils.ShowError(Utils.GetFormResource("ERR_DB_CREATE") + "\n" + ex.Message);
+                return;
             }
 
             // zapamietanie wynikow okienka i zniszczenie okienka

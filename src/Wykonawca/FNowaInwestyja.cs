@@ -297,10 +297,10 @@ namespace Wykonawca {
 		private void form_KeyPress(object sender, System.Windows.Forms.KeyPressEventArgs e) {
 			// anulowanie wprowadzania ponad limit
             if( (sender == this.tbNazwa) &&
-                (this.tbNazwa.Text.Length >= CInwestycja.NazwaSize) )
+                (this.tbNazwa.Text.Length >= CInwestycja.NazwaSize) && !Char.IsControl(e.KeyChar) )
                     e.Handled = true;
             if( (sender == this.tbOpis) &&
-                (this.tbOpis.Text.Length >= CInwestycja.OpisSize) )
+                (this.tbOpis.Text.Length >= CInwestycja.OpisSize) && !Char.IsControl(e.KeyChar) )
                     e.Handled = true;
             // anulowanie okienka
 			if (e.KeyChar == 27) {

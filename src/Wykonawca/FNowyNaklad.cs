@@ -276,13 +276,15 @@ namespace Wykonawca
 		{
 			if (!TestujPola())
 				return;
+			tbIlosc_Leave(this.tbIlosc, e);
+			tbWartosc_Leave(this.tbWartosc, e);
 
 			nakladWyn = CNakladWyn.CreateNakladWyn(FMain.IDAktywnaInwestycja,
 				this.rbMat.Checked ? "M" : "S",
 				this.tbNazwa.Text,
 				this.tbJm.Text,
-				System.Convert.ToDouble(this.tbIlosc.Text),
-				System.Convert.ToDouble(this.tbWartosc.Text),
+				System.Convert.ToDouble(this.tbIlosc.Text, DataBase.nfiIlosc),
+				System.Convert.ToDouble(this.tbWartosc.Text, DataBase.nfiWartosc),
 				false);
 			this.DialogResult = DialogResult.OK;
 			this.Close();
@@ -307,9 +309,9 @@ namespace Wykonawca
 			}
 
 			// Nazwa i Jm - ograniczenie rozmiaru
-			if (sender == this.tbNazwa && this.tbNazwa.Text.Length >= CNakladWyn.NazwaSize)
+			if (sender == this.tbNazwa && this.tbNazwa.Text.Length - this.tbNazwa.SelectionLength >= CNakladWyn.NazwaSize && !char.IsControl(e.KeyChar))
 				e.Handled = true;
-			if (sender == this.tbJm && this.tbJm.Text.Length >= CNakladWyn.JmSize)
+			if (sender == this.tbJm && this.tbJm.Text.Length - this.tbJm.SelectionLength >= CNakladWyn.JmSize && !char.IsControl(e.KeyChar))
 				e.Handled = true;
 
 			// ESC = zamkniecie dialogu bez zapisu

@@ -495,11 +495,13 @@ namespace Wykonawca
 		{
 			if (!TestujPola())
 				return;
+			tbIlosc_Leave(this.tbIlosc, e);
+			tbWartosc_Leave(this.tbWartosc, e);
 
 			nw.Nazwa				= this.tbNazwa.Text;
 			nw.Jm					= this.tbJm.Text;
-			nw.Ilosc				= System.Convert.ToDouble(this.tbIlosc.Text);
-			nw.Wartosc				= System.Convert.ToDouble(this.tbWartosc.Text);
+			nw.Ilosc				= System.Convert.ToDouble(this.tbIlosc.Text, DataBase.nfiIlosc);
+			nw.Wartosc				= System.Convert.ToDouble(this.tbWartosc.Text, DataBase.nfiWartosc);
 			nw.Typ					= this.rbMat.Checked ? "M":"S";
 			nw.Update();
 			this.DialogResult = DialogResult.OK;
@@ -535,12 +537,12 @@ namespace Wykonawca
 
 			// Nazwa - ograniczenie rozmiaru
 			if (sender == this.tbNazwa)
-				if (this.tbNazwa.Text.Length >= CNakladWyn.NazwaSize)
+				if (this.tbNazwa.Text.Length >= CNakladWyn.NazwaSize && !char.IsControl(e.KeyChar))
 					e.Handled = true;
 				
 			// Jm - ograniczenie rozmiaru
 			if (sender == this.tbJm)
-				if (this.tbJm.Text.Length >= CNakladWyn.JmSize)
+				if (this.tbJm.Text.Length >= CNakladWyn.JmSize && !char.IsControl(e.KeyChar))
 					e.Handled = true;
 
 			// ESC = zamkniecie dialogu bez zapisu
@@ -561,7 +563,7 @@ namespace Wykonawca
 			}
 			catch
 			{
-				((TextBox)sender).Text = 0.0.ToString("N", DataBase.nfiWartosc);
+				((TextBox)sender).Text = 0.0.ToString("N", DataBase.nfiIlosc);
 			}
 		}
 

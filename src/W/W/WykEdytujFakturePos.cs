@@ -333,9 +333,11 @@ namespace Wykonawca {
 
 		private void btnZapisz_Click(object sender, System.EventArgs e)
 		{
+			tbIlosc_Leave(tbIlosc, e);
+			tbWartosc_Leave(tbWartosc, e);
 			if(bNowy)
 			{
-				CFakturaPoz.CreateFakturaPoz(IDFaktury, tbLp.Text, (int)cbNaklad.SelectedValue, Convert.ToDouble(tbIlosc.Text), Convert.ToDouble(tbWartosc.Text));
+				CFakturaPoz.CreateFakturaPoz(IDFaktury, tbLp.Text, (int)cbNaklad.SelectedValue, Convert.ToDouble(tbIlosc.Text, DataBase.nfiIlosc), Convert.ToDouble(tbWartosc.Text, DataBase.nfiWartosc));
 			}
 			else
 			{
@@ -344,8 +346,8 @@ namespace Wykonawca {
 				fak.IDFaktury = IDFaktury;
 				fak.IDNakWyn = (int)cbNaklad.SelectedValue;
 				fak.Lp = tbLp.Text;			
-				fak.Ilosc = Convert.ToDouble(tbIlosc.Text);
-				fak.Wartosc = Convert.ToDouble(tbWartosc.Text);
+				fak.Ilosc = Convert.ToDouble(tbIlosc.Text, DataBase.nfiIlosc);
+				fak.Wartosc = Convert.ToDouble(tbWartosc.Text, DataBase.nfiWartosc);
 				fak.Update();
 			}
 			DialogResult = DialogResult.OK;
@@ -371,7 +373,7 @@ namespace Wykonawca {
 			}
 			if(sender == tbLp)
 			{
-				if(tbLp.Text.Length >= CFakturaPoz.LpSize)
+				if(tbLp.Text.Length >= CFakturaPoz.LpSize && !Char.IsControl(e.KeyChar))
 				{
 					e.Handled = true;
 				}

@@ -72,6 +72,7 @@ namespace Wykonawca
          {
            CheckBox cb   = new CheckBox();
            cb.Checked    = OK;
+           cb.Tag        = this;
            cb.CheckedChanged += eh;
            this.SubItems.Add(cb);
          }
@@ -107,6 +108,7 @@ namespace Wykonawca
          {
            CheckBox cb   = new CheckBox();
            cb.Checked    = OK;
+           cb.Tag        = this;
            cb.CheckedChanged += eh;
            this.SubItems[0].ItemControl = cb;
          }
@@ -1222,7 +1224,7 @@ FMain.IDAktywnaInwestycja,filter1);
        SortedList slNakladyWyn   = new SortedList(hash.Count);
        foreach(LVINakladyWynSrc item in al)
        {
-         slNakladyWyn[item.Nazwa]= item;
+         slNakladyWyn[item.Nazwa + " " + item.ID.ToString("D10")]= item;
        }
        this.WartoscNieprzyp      = 0;
        for(int cnt = 0;cnt < slNakladyWyn.Count;cnt++)
@@ -1331,7 +1333,7 @@ FMain.IDAktywnaInwestycja,filter);
        SortedList slNakladyWyn         = new SortedList(hash.Count);
        foreach(TVINakladyWyn item in hash.Values)
        {
-         slNakladyWyn.Add(item.Nazwa   ,item);
+         slNakladyWyn.Add(item.Nazwa + " " + item.ID.ToString("D10"),item);
        }
        for(int cnt = 0;cnt < slNakladyWyn.Count;cnt++)
        {
@@ -1357,11 +1359,11 @@ FMain.IDAktywnaInwestycja,filter);
        Hashtable   htSyn  = new Hashtable(tlvNaklWyn.Nodes.Count);
        foreach(TVINakladyWyn Ojciec in tlvNaklWyn.Nodes)
        {
-         slOjciec.Add(Ojciec.Nazwa,Ojciec);
+         slOjciec.Add(Ojciec.Nazwa + " " + Ojciec.ID.ToString("D10"),Ojciec);
          SortedList slSyn     = new SortedList(Ojciec.Nodes.Count);
          foreach(TVINakladyWyn Syn in Ojciec.Nodes)
          {
-           slSyn.Add(Syn.Nazwa,Syn);
+           slSyn.Add(Syn.Nazwa + " " + Syn.ID.ToString("D10"),Syn);
          }
          htSyn[Ojciec.ID]     = slSyn;
          Ojciec.Nodes.Clear();
@@ -1571,11 +1573,8 @@ FMain.IDAktywnaInwestycja,filter);
          return;
        }
        CheckBox check = (CheckBox)sender;
-       if (tlvNaklWyn.SelectedNodes.Count == 0)
-       {
-         return;
-       }
-       TVINakladyWyn nakladWyn = (TVINakladyWyn)tlvNaklWyn.SelectedNodes[0];
+       TVINakladyWyn nakladWyn = (TVINakladyWyn)check.Tag;
+       nakladWyn.OK = check.Checked;
        CNakladWyn.UpdateOK(nakladWyn.ID,check.Checked);
      }
      

@@ -741,11 +741,11 @@ namespace Wykonawca
             }
 			if(dtpDataOd.Checked) 
 			{
-                StrOd = "Data >= #" + dtpDataOd.Value.ToShortDateString() + "#";
+                StrOd = "Data >= #" + dtpDataOd.Value.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture) + "#";
             }
             if (dtpDataDo.Checked)
             {
-                StrDo = "Data <= #" + dtpDataDo.Value.ToShortDateString() + "#";
+                StrDo = "Data <= #" + dtpDataDo.Value.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture) + "#";
             }
 
             if(StrNr.Length > 0)
@@ -1107,7 +1107,7 @@ namespace Wykonawca
                 {
                     ArrayList al;
                     al = (ArrayList)htMaterialy[(int)rv.Row["IDFaktury"]];
-                    al.Add((int)rv.Row["IDInw"]); 
+                    if (al != null) al.Add((int)rv.Row["IDInw"]); 
                 }
 
                 // Tak samo jak wyzej, ale dla operacji
@@ -1119,7 +1119,7 @@ namespace Wykonawca
                     if ( (double)rv.Row["Wartosc"] > 0 )
                     {
                         ArrayList al = (ArrayList)htMaterialy[(int)rv.Row["IDFaktury"]];
-                        al.Add((int)rv.Row["IDInw"]);
+                        if (al != null) al.Add((int)rv.Row["IDInw"]);
                     }
                 }
 
