@@ -31,6 +31,10 @@ namespace Wykonawca.Tests
             Assert.Equal(1, DataBase.PrecyzjaWartosc);
             Assert.False(DataBase.bNetto);
             Assert.Equal(path, DataBase.GetActualDB());
+
+            new CParametr(CParametr.IloscID, 5).Update();
+            Assert.True(DataBase.SetActualDB(path, true), DataBase.strLastError);
+            Assert.Equal(5, DataBase.PrecyzjaIlosc);
         }
 
         [Fact]
@@ -127,6 +131,10 @@ namespace Wykonawca.Tests
             Assert.Equal(350.5, DataBase.ExecuteScalarDouble("SELECT Wartosc FROM Kosztorysy WHERE ID=" + k.ID), 6);
             Assert.Equal(2, Ile("SELECT COUNT(*) FROM Naklady WHERE IDKoszt=" + k.ID + " AND IDInw=" + inw.ID));
             CNakladWyn nw = CNakladWyn.CreateNakladWyn(inw.ID, "M", "Cement", "t", 3.75, 300.5, false);
+            CPowiazanie pw = CPowiazanie.CreatePowiazanie(cement.ID, 0);
+            pw.Update(cement.ID, nw.ID);
+            pw.Delete();
+            Assert.Equal(0, Ile("SELECT COUNT(*) FROM Powiazania"));
             CPowiazanie.CreatePowiazanie(cement.ID, nw.ID);
 
             CKosztorys.Delete(k.ID);
@@ -170,6 +178,13 @@ namespace Wykonawca.Tests
             odczyt.ID = f2.ID;
             odczyt.Select();
             Assert.Equal("F/2", odczyt.Numer);
+
+            CFakturaPoz poz = new CFakturaPoz(0, f2.ID, "3", nw.ID, 2, 300);
+            poz.Cena = 150;
+            poz.Insert();
+            poz.Cena = 0;
+            poz.Select();
+            Assert.Equal(150, poz.Cena, 6);
         }
     }
 }

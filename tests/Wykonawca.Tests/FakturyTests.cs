@@ -58,6 +58,10 @@ namespace Wykonawca.Tests
                 lvPoz.Items[0].Selected = true;
                 Pomoc.Odpowiadaj(() => Pomoc.Klik(d, "btnEdytuj"), p => Pozycja(p, "2", "1,5", "60,25"));
                 Assert.Equal("60,25", lvPoz.Items[0].SubItems[4].Text);
+                // Enter przy pustym polu ilości: zero w formacie programu
+                lvPoz.Items[0].Selected = true;
+                Pomoc.Odpowiadaj(() => Pomoc.Klik(d, "btnEdytuj"), p => Pozycja(p, "2", "", "60,25"));
+                Assert.Equal("0,0000", lvPoz.Items[0].SubItems[2].Text);
 
                 Pomoc.Pole<TextBox>(d, "tbMaterialy").Text = "10,00";
                 Pomoc.Pole<TextBox>(d, "tbSprzet").Text = "5,00";
@@ -100,14 +104,17 @@ namespace Wykonawca.Tests
             // Anuluj na nowej fakturze ją usuwa
             Pomoc.Odpowiadaj(() => fF.NowaFaktura(), d => { if (d is FDodajFakture) Pomoc.Klik(d, "btnAnuluj"); });
             Assert.Equal(0, Ile("SELECT COUNT(*) FROM FakturyNag"));
+            // Esc też
+            Pomoc.Odpowiadaj(() => fF.NowaFaktura(), d => { if (d is FDodajFakture) Pomoc.Wywolaj(d, "form_KeyPress", d, new KeyPressEventArgs((char)27)); });
+            Assert.Equal(0, Ile("SELECT COUNT(*) FROM FakturyNag"));
 
             // filtr dat: granice włącznie
             int nw = (int)DataBase.ExecuteScalar("SELECT ID FROM NakladyWyn WHERE Typ='M'");
             CFakturaNag.CreateFakturaNag("2026-02-28", "A");
-            CFakturaNag.CreateFakturaNag("2026-03-01", "B");
+            CFakturaNag fb = CFakturaNag.CreateFakturaNag("2026-03-01", "B");
             CFakturaNag.CreateFakturaNag("2026-03-15", "C");
             CFakturaNag fd = CFakturaNag.CreateFakturaNag("2026-03-31", "D");
-            CFakturaNag.CreateFakturaNag("2026-04-01", "E");
+            CFakturaNag fe = CFakturaNag.CreateFakturaNag("2026-04-01", "E");
             fF.RefreshFakturyForm();
             DateTimePicker od = Pomoc.Pole<DateTimePicker>(fF, "dtpDataOd");
             DateTimePicker dO = Pomoc.Pole<DateTimePicker>(fF, "dtpDataDo");
@@ -143,6 +150,17 @@ namespace Wykonawca.Tests
             komunikaty = Pomoc.Odpowiadaj(() => fF.UsunFakture(), Pomoc.OK);
             Assert.Equal(new[] { Utils.GetFormResource("WARNING_FAKTURY_INWEST_ZAKONCZONA") }, komunikaty);
             Assert.Equal(1, Ile("SELECT COUNT(*) FROM FakturyNag WHERE ID=" + fd.ID));
+
+            // filtr dat i jedna inwestycja, gdy faktura spoza filtra ma pozycje i koszty inne
+            CFakturaPoz.CreateFakturaPoz(fb.ID, "1", nw, 1, 1);
+            CFakturaPoz.CreateFakturaPoz(fe.ID, "1", nw, 1, 1);
+            CFakturaPozInne.CreateFakturaPozInne(fe.ID, inw.ID, "S", 5);
+            Pomoc.Pole<ComboBox>(fF, "cbInwestycje").SelectedIndex = 1;
+            Pomoc.Klik(fF, "btnFiltr");
+            numery.Clear();
+            foreach (ListViewItem item in lvF.Items) numery.Add(item.SubItems[1].Text);
+            numery.Sort();
+            Assert.Equal(new[] { "B", "D" }, numery);
             f.Close();
         }
     }

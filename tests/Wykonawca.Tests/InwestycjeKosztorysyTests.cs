@@ -101,6 +101,15 @@ namespace Wykonawca.Tests
             Assert.Empty(lvK.Items);
 
             f.fInwestycje.UstawAktywnaInwestycje(inw.ID);
+            // plik z błędną ilością: komunikat i nic nie zapisane
+            string zly = Pomoc.Plik(".ath");
+            System.IO.File.WriteAllText(zly, "[KOSZTORYS ATHENASOFT]\r\npr=Norma\r\n[RMS ZEST 1]\r\nty=M\r\nna=Cement\r\njm=t\r\nil=dużo\r\n");
+            string dobry = Pomoc.Pole<OpenFileDialog>(fK, "openFileDialog1").FileName;
+            Pomoc.Pole<OpenFileDialog>(fK, "openFileDialog1").FileName = zly;
+            komunikaty = Pomoc.Odpowiadaj(() => fK.WczytajKosztorys(), Pomoc.Otworz);
+            Assert.Equal(new[] { Utils.GetFormResource("ERR_KOSZTORYS_WCZYTYWANIE") }, komunikaty);
+            Assert.Equal(0, (int)DataBase.ExecuteScalar("SELECT COUNT(*) FROM Kosztorysy"));
+            Pomoc.Pole<OpenFileDialog>(fK, "openFileDialog1").FileName = dobry;
             komunikaty = Pomoc.Odpowiadaj(() => fK.WczytajKosztorys(), Pomoc.Otworz);
             Assert.Empty(komunikaty);
             Assert.Single(lvK.Items);

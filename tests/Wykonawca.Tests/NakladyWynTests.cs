@@ -99,6 +99,13 @@ namespace Wykonawca.Tests
             Assert.Equal(300.5, DataBase.ExecuteScalarDouble("SELECT Wartosc FROM NakladyWyn WHERE Nazwa='Cement'"), 6);
             Assert.Equal(3.75, DataBase.ExecuteScalarDouble("SELECT Ilosc FROM NakladyWyn WHERE Nazwa='Cement'"), 6);
             Assert.Equal("300,50", cement.SubItems[3].Text);
+            // Enter przy pustym polu ilości: zero w formacie programu
+            Pomoc.Odpowiadaj(() => fN.ZmienNaklad(), d =>
+            {
+                Pomoc.Pole<TextBox>(d, "tbIlosc").Text = "";
+                Pomoc.Klik(d, "btnDodaj");
+            });
+            Assert.Equal(0, DataBase.ExecuteScalarDouble("SELECT Ilosc FROM NakladyWyn WHERE Nazwa='Cement'"), 6);
 
             // Usuń nakład wynikowy: jego źródła wracają
             Zaznacz(tlv, cement);
@@ -120,6 +127,39 @@ namespace Wykonawca.Tests
             Pomoc.Wywolaj(fN, "toolBar_ButtonClick", null, new ToolBarButtonClickEventArgs(fN.tbbMat));
             Assert.True(f.miNakladMater.Checked);
             Assert.False(f.miNakladSprzet.Checked);
+            f.Close();
+        }
+
+        [Fact]
+        public void NakladyWyn_RowneNazwyIZnacznikOKNiezaznaczonegoWiersza()
+        {
+            CInwestycja inw;
+            FMain f = Start(out inw);
+            FNakladyWyn fN = f.fNakladyWyn;
+            ListView lvSrc = Pomoc.Pole<ListView>(fN, "lvNaklSrc");
+            TreeListView tlv = Pomoc.Pole<TreeListView>(fN, "tlvNaklWyn");
+            CNaklad.CreateNaklad(inw.ID, 0, "M", "Cement portlandzki", "kg", 100, 50);
+            fN.RefreshNakladyForm();
+
+            // ta sama nazwa, inna jednostka: obie pozycje i ich suma
+            Assert.Equal(2, lvSrc.Items.Count);
+            Assert.Equal("350,50", Pomoc.Pole<Label>(fN, "labNakSrtWartVal").Text);
+
+            // przeniesione jako dwa nakłady wynikowe o równych nazwach
+            foreach (ListViewItem item in lvSrc.Items) item.Selected = true;
+            Pomoc.Klik(fN, "btnPrzenies");
+            Assert.Equal(2, tlv.Nodes.Count);
+            fN.RefreshNakladyForm();
+            Assert.Equal(2, tlv.Nodes.Count);
+
+            // znacznik OK wiersza innego niż zaznaczony trafia do jego rekordu i zostaje po sortowaniu
+            TreeListNode drugi = tlv.Nodes[1];
+            Zaznacz(tlv, tlv.Nodes[0]);
+            ((CheckBox)drugi.SubItems[0].ItemControl).Checked = true;
+            Assert.Equal(1, Ile("SELECT COUNT(*) FROM NakladyWyn WHERE OK=1 AND ID=" + Pomoc.Pole<int>(drugi, "ID")));
+            Assert.Equal(1, Ile("SELECT COUNT(*) FROM NakladyWyn WHERE OK=1"));
+            Pomoc.Wywolaj(fN, "SortNakladyWynTrg");
+            Assert.True(((CheckBox)drugi.SubItems[0].ItemControl).Checked);
             f.Close();
         }
 
