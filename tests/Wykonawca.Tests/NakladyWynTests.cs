@@ -99,6 +99,7 @@ namespace Wykonawca.Tests
             Assert.Equal(300.5, DataBase.ExecuteScalarDouble("SELECT Wartosc FROM NakladyWyn WHERE Nazwa='Cement'"), 6);
             Assert.Equal(3.75, DataBase.ExecuteScalarDouble("SELECT Ilosc FROM NakladyWyn WHERE Nazwa='Cement'"), 6);
             Assert.Equal("300,50", cement.SubItems[3].Text);
+            Assert.Equal("601,00", Pomoc.Pole<Label>(fN, "labNakWynWartVal").Text);
             // Enter przy pustym polu ilości: zero w formacie programu
             Pomoc.Odpowiadaj(() => fN.ZmienNaklad(), d =>
             {

@@ -115,6 +115,10 @@ namespace Wykonawca
        }
        public void UpdateData(CNakladWyn nw)
        {
+         this.Nazwa              = nw.Nazwa;
+         this.Jm                 = nw.Jm;
+         this.Ilosc              = nw.Ilosc;
+         this.Wartosc            = nw.Wartosc;
          this.Text               = nw.Nazwa;
          this.SubItems[1].Text   = nw.Ilosc.ToString("N",DataBase.nfiIlosc);
          this.SubItems[2].Text   = nw.Jm;
@@ -950,6 +954,7 @@ namespace Wykonawca
            if (fEdycjaNaklad.ShowDialog() == DialogResult.OK)
            {
              nakladWyn.UpdateData(fEdycjaNaklad.nw);
+             RecalculateNakladyWynSum();
            }
          }
        }
