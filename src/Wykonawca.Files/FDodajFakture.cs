@@ -1162,12 +1162,7 @@ namespace Wykonawca
             if (e.KeyChar == (char)27)
             {
                 e.Handled = true;
-                if (bNowaFaktura)
-                {
-                    faktura.Delete();
-                }
-                this.DialogResult = DialogResult.Cancel;
-                Close();
+                btnAnuluj_Click(sender, e);
             }
         }
 
