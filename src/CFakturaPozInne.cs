@@ -122,8 +122,8 @@ namespace Wykonawca
             cmdSelect.CommandText = "SELECT * FROM FakturyPozInne WHERE ID=" + this.ID.ToString();
             cmdSelect.CommandType = System.Data.CommandType.Text;
 
-            System.Data.DataSet FKNas = DataBase.FillsDataSet(new System.Data.DataSet(), cmdSelect);
-            System.Data.DataView dv = FKNas.Tables[0].DefaultView;
+            System.Data.DataSet ds = DataBase.FillsDataSet(new System.Data.DataSet(), cmdSelect);
+            System.Data.DataView dv = ds.Tables[0].DefaultView;
 
             if (dv.Count > 0)
             {

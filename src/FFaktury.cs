@@ -703,7 +703,7 @@ namespace Wykonawca
             this.ShowInTaskbar = false;
             this.Text = "Lista faktur";
             this.Closing += new System.ComponentModel.CancelEventHandler(this.FFaktury_Closing);
-            this.Load += new System.EventHandler(this.FNakladyWyn_Load);
+            this.Load += new System.EventHandler(this.FFaktury_Load);
             this.Activated += new System.EventHandler(this.FFaktury_Activated);
             this.Deactivate += new System.EventHandler(this.FFaktury_Deactivate);
             this.panel1.ResumeLayout(false);
@@ -790,7 +790,7 @@ namespace Wykonawca
             return resMenager.GetString(resName);
         }
 
-        private void FNakladyWyn_Load(object sender, System.EventArgs e)
+        private void FFaktury_Load(object sender, System.EventArgs e)
 		{
             // Resources
 			Text = GetFormResource("FORM_TYTUL");
@@ -909,7 +909,7 @@ namespace Wykonawca
                 e.Cancel = true;
                 HideForm();
             }
-            FMain.iLastClosedForm = 3;
+            FMain.iLastClosedForm = iFormNumber;
         }
 
         public void SaveSettings(DataSet dsSettings)
@@ -923,7 +923,7 @@ namespace Wykonawca
             dr["Width"] = this.Width;
             dr["Height"] = this.Height;
             dr["WindowSate"] = (int)this.WindowState;
-            if (FMain.iLastClosedForm == 3)
+            if (FMain.iLastClosedForm == iFormNumber)
             {
                 dr["Visible"] = true;
             }
@@ -1224,7 +1224,7 @@ namespace Wykonawca
 		}
         
 
-        public void RefreshFakturyPozLis2t()
+        public void RefreshFakturyPozList2()
         {
             tlvPozycje.Nodes.Clear();
 
@@ -1548,7 +1548,7 @@ namespace Wykonawca
                         this.KosztyInne += newtvipoz.Wartosc;
                     }
                 }
-                if ((object)pc.tviInwest != null)
+                if (pc.tviInwest != null)
                 {
                     pc.tviInwest.SetKoszty(pc.Koszty, pc.KosztyInne);
                     tlvPozycje.Nodes.Add(pc.tviInwest);

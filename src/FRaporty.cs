@@ -363,12 +363,12 @@ namespace Wykonawca
 			DataSet ds = DataBase.FillsDataSet(new DataSet(), cmd);	// wypełnianie DataSet-u
 
 			// MODYFIKACJA TABELI PRZEZ DODANIE DANYCH POCHODNYCH
-			ds.Tables[0].Columns.Add("FakturyWartosc", ((double)0).GetType());
-			ds.Tables[0].Columns.Add("FakturyIlosc", ((double)0).GetType());
-			ds.Tables[0].Columns.Add("WykonanieWartosc", ((double)0).GetType());
-			ds.Tables[0].Columns.Add("WykonanieWartoscProc", ((double)0).GetType());
-			ds.Tables[0].Columns.Add("WykonanieIlosc", ((double)0).GetType());
-			ds.Tables[0].Columns.Add("WykonanieIloscProc", ((double)0).GetType());
+			ds.Tables[0].Columns.Add("FakturyWartosc", typeof(double));
+			ds.Tables[0].Columns.Add("FakturyIlosc", typeof(double));
+			ds.Tables[0].Columns.Add("WykonanieWartosc", typeof(double));
+			ds.Tables[0].Columns.Add("WykonanieWartoscProc", typeof(double));
+			ds.Tables[0].Columns.Add("WykonanieIlosc", typeof(double));
+			ds.Tables[0].Columns.Add("WykonanieIloscProc", typeof(double));
 
 			// PUNKTY DOSTĘPU
 			System.Collections.Hashtable htM, htS;
@@ -425,12 +425,12 @@ namespace Wykonawca
 			DataSet dsS = DataBase.FillsDataSet(new DataSet(), cmd);	// wypełnianie DataSet-u
 
 			// MODYFIKACJA TABELI PRZEZ DODANIE DANYCH POCHODNYCH
-			dsS.Tables[0].Columns.Add("FakturyWartosc", ((double)0).GetType());
-			dsS.Tables[0].Columns.Add("FakturyIlosc", ((double)0).GetType());
-			dsS.Tables[0].Columns.Add("WykonanieWartosc", ((double)0).GetType());
-			dsS.Tables[0].Columns.Add("WykonanieWartoscProc", ((double)0).GetType());
-			dsS.Tables[0].Columns.Add("WykonanieIlosc", ((double)0).GetType());
-			dsS.Tables[0].Columns.Add("WykonanieIloscProc", ((double)0).GetType());
+			dsS.Tables[0].Columns.Add("FakturyWartosc", typeof(double));
+			dsS.Tables[0].Columns.Add("FakturyIlosc", typeof(double));
+			dsS.Tables[0].Columns.Add("WykonanieWartosc", typeof(double));
+			dsS.Tables[0].Columns.Add("WykonanieWartoscProc", typeof(double));
+			dsS.Tables[0].Columns.Add("WykonanieIlosc", typeof(double));
+			dsS.Tables[0].Columns.Add("WykonanieIloscProc", typeof(double));
 
 			// WYPEŁNIENIE NOWYCH KOLUMN (ZERAMI) I TWORZENIE HashTable
 			dv = dsS.Tables[0].DefaultView;
