@@ -391,7 +391,7 @@ namespace Wykonawca
 		this.tbbtnReal.ImageIndex = 9;
 		this.tbbtnZak.ImageIndex = 10;
 
-		this.Icon = (System.Drawing.Icon) FMain.imageListIcons[1];
+		this.Icon = FMain.imageListIcons[1];
 
 		ListViewItemComparer.Sortuj(0, ref bSortDirection, this.lvInwestycje, 
 		    this.ColumnNames, this.NumericColumns, this.nfiColumns);

@@ -124,7 +124,7 @@ namespace Wykonawca
 			InitializeComponent();
 
 			fForm = fNewForm;
-			MdiParent = (Form)fNewForm;
+			MdiParent = fNewForm;
 		}
 
 		/// <summary>
@@ -508,7 +508,7 @@ namespace Wykonawca
 			tbbUsun.ImageIndex = 12;
 			tbbMat.ImageIndex = 13;
 			tbbSprz.ImageIndex = 14;
-			Icon = (Icon)FMain.imageListIcons[2];
+			Icon = FMain.imageListIcons[2];
 			//--------------------------------------------------------
 
 			ListViewItemComparer.Sortuj(0, ref bSortDirectionKoszt, lvKosztorysy, ColumnNamesKoszt,

@@ -819,7 +819,7 @@ namespace Wykonawca
        tbbMat.ImageIndex                      = 18;
        tbbSprz.ImageIndex                     = 19;
 
-       this.Icon                              = (Icon)FMain.imageListIcons[3];
+       this.Icon                              = FMain.imageListIcons[3];
 
        SelectionChanged();
        ListViewItemComparer.Sortuj(0,ref bSortDirection,this.lvNaklSrc,this.ColumnNames,this.NumericColumns,this.nfiColumns);

@@ -105,7 +105,7 @@ namespace Wykonawca.Tests
             Przycisk(f, "OK");
         }
 
-        // odpowiedź OK na komunikaty, inne okna zamyka przyciskiem Anuluj
+        // odpowiedź OK na komunikaty
         public static void OK(Form f)
         {
             Przycisk(f, "OK");
